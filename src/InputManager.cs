@@ -466,6 +466,7 @@ public class InputManager : MonoBehaviour
 
     protected void ToggleFPS()
     {
+        fps.SetActive(!fps.activeSelf);
     }
 
     //What to do when the select button is pressed
