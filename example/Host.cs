@@ -18,8 +18,9 @@ public static class Host
     static Transform _mapCamera;
 
     /// <summary>
-    /// The move-type button, clicked by "click" while it shows
+    /// The move-type button and what its click calls, clicked by "click" while it shows
     /// </summary>
+    static GameObject _moveTypeButton;
     static MovementUI _movementUI;
 
     static void Main()
@@ -59,7 +60,8 @@ public static class Host
         fps.SetActive(false);
         managers.AddComponent<InputManager>(new { currentState = InputManager.PlayState.Game, fps, _BackSpeed = 5.0f, _SideSpeed = 5.0f });
         Text moveType = Screen("Free", true);
-        _movementUI = managers.AddComponent<MovementUI>(new { _moveTypeButton = moveType.gameObject, _movementStyleText = moveType });
+        _moveTypeButton = moveType.gameObject;
+        _movementUI = managers.AddComponent<MovementUI>(new { _moveTypeButton, _movementStyleText = moveType });
 
         GameObject player = new GameObject("Player") { tag = "Player" };
         player.transform.position = new Vector3(2.0f, 0.0f, -2.0f);
@@ -88,11 +90,12 @@ public static class Host
     public static void Run(string line)
     {
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        if (words.FirstOrDefault() == "wait")
+        string verb = words.FirstOrDefault();
+        if (verb == "wait")
         {
             for (int i = 0; i < int.Parse(words[1]); i++) Engine.Frame();
         }
-        else if (words.FirstOrDefault() == "touch")
+        else if (verb == "touch")
         {
             //A swipe: the finger goes down, then lifts elsewhere
             float[] at = words.Skip(1).Select(float.Parse).ToArray();
@@ -102,15 +105,15 @@ public static class Host
             Engine.Frame();
             Input.touches = new Touch[0];
         }
-        else if (words.FirstOrDefault() == "moveto")
+        else if (verb == "moveto")
         {
             //A caller of FreeMovement that sends the caravan to a point
             GameObject.FindGameObjectWithTag("Player").GetComponent<FreeMovement>().MoveToPoint(new Vector3(float.Parse(words[1]), 0.0f, float.Parse(words[2])));
             Engine.Frame();
         }
-        else if (words.FirstOrDefault() == "click")
+        else if (verb == "click")
         {
-            if (Object.FindObjectsOfType<Text>().First(t => t.name == "Free").gameObject.activeSelf)
+            if (_moveTypeButton.activeSelf)
             {
                 _movementUI.ToggleMovementStyle();
             }

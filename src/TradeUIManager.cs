@@ -40,6 +40,8 @@ public class TradeUIManager : MonoBehaviour
     public void AcceptTrade()
     {
         CaravanInventoryManager.Instance().ChangeWeight(_value);
+
+        //Then closes as a cancelled trade does
         CancelTrade();
     }
 
