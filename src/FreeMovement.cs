@@ -12,6 +12,7 @@ public class FreeMovement : TouchInputBase
     protected bool _isMoving;
     protected bool _isOrthogonal;
     protected bool _advisorsActive;
+    protected bool _isMovementFixed;
 
     /// <summary>
     /// Player transform of the object the class is attached to
@@ -79,12 +80,12 @@ public class FreeMovement : TouchInputBase
     /// <summary>
     /// The distance on the X axis (Screenspace) the input needs to travel for the triggered input to be registered
     /// </summary>
-    protected float _swipeDistanceX;
+    [SerializeField] protected float _swipeDistanceX = 50.0f;
 
     /// <summary>
     /// The distance on the Y axis (Screenspace) the input needs to travel for the triggered input to be registered
     /// </summary>
-    protected float _swipeDistanceY;
+    [SerializeField] protected float _swipeDistanceY = 50.0f;
 
     /// <summary>
     /// Whether the roster is open or not
@@ -234,7 +235,7 @@ public class FreeMovement : TouchInputBase
     /// </summary>
     protected void OnNpcInaction()
     {
-        if (TimeOfDay.Instance().GetCurrentTime < TimeOfDay.Instance().GetEndTime)
+        if (TimeOfDay.Instance().GetCurrentTime < TimeOfDay.Instance().GetEndTime && !_isMovementFixed)
         {
             _canMove = true;
         }
@@ -391,8 +392,8 @@ public class FreeMovement : TouchInputBase
             yield return null;
         }
 
-        //Can move once rotation is complete
-        _canMove = true;
+        //Can move once rotation is complete, unless the advisors or fixed movement took over meanwhile
+        _canMove = !_advisorsActive && !_isMovementFixed;
     }
 
     /// <summary>
@@ -402,7 +403,7 @@ public class FreeMovement : TouchInputBase
     protected void CheckOrthogonal()
     {
         //Gets the value in integer form
-        int _angle = Mathf.CeilToInt(_playerTransform.rotation.eulerAngles.y);
+        int _angle = Mathf.RoundToInt(_playerTransform.rotation.eulerAngles.y);
 
         //Fixes angle
         if (_angle == 360)
@@ -450,6 +451,7 @@ public class FreeMovement : TouchInputBase
 
     protected void OnFreeMovement(bool active)
     {
+        _isMovementFixed = !active;
         _canMove = active;
     }
 

@@ -46,6 +46,11 @@ public class JobTests : IDisposable
     public void ForwardMovesOneTileAndAdvancesTime()
     {
         Assert.StartsWith("caravan (2, -1) facing 0, Game, 9 tiles shown | Time 9.00 of 14", Play(Forward));
+
+        //A north facing read back a hair above 0 degrees is still a straight step
+        Host.Build();
+        GameObject.FindGameObjectWithTag("Player").transform.eulerAngles = new Vector3(0.0f, 0.00001f, 0.0f);
+        Assert.StartsWith("caravan (2, -1) facing 0, Game, 9 tiles shown | Time 9.00 of 14", Play(Forward));
     }
 
     [Fact]
@@ -77,6 +82,8 @@ public class JobTests : IDisposable
         Assert.StartsWith("caravan (2, -1) facing 180,", Play("touch 0 200 0 0", "wait 10"));
         Assert.StartsWith("caravan (2, -1) facing 225,", Play("touch 0 0 200 0", "wait 10"));
         Assert.StartsWith("caravan (2, -1) facing 180,", Play("touch 200 0 0 0", "wait 10"));
+        //A tap that drifts a few pixels is no swipe
+        Assert.StartsWith("caravan (2, -1) facing 180,", Play("touch 100 100 103 101", "wait 10"));
     }
 
     [Fact]
