@@ -46,7 +46,7 @@ namespace UnityEngine
 
         public Vector3 eulerAngles => new Vector3(0.0f, _yaw, 0.0f);
 
-        public static Quaternion Euler(float x, float y, float z) => new Quaternion { _yaw = y % 360.0f < 0.0f ? (y % 360.0f + 360.0f) % 360.0f : y % 360.0f };
+        public static Quaternion Euler(float x, float y, float z) => new Quaternion { _yaw = (y % 360.0f + (y < 0.0f ? 360.0f : 0.0f)) % 360.0f };
         public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
         public static Quaternion operator *(Quaternion a, Quaternion b) => Euler(0.0f, a._yaw + b._yaw, 0.0f);
     }
