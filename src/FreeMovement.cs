@@ -468,7 +468,7 @@ public class FreeMovement : TouchInputBase
     {
         if (!_touchesDict.ContainsKey(_currentTouch))
         {
-            _touchesDict.Add(_currentTouch, (Vector3)touch.position);
+            _touchesDict.Add(_currentTouch, touch.position);
         }
     }
 
@@ -478,7 +478,7 @@ public class FreeMovement : TouchInputBase
         if (_touchesDict.ContainsKey(touch.fingerId))
         {
             _touchStartPosition = _touchesDict[touch.fingerId];
-            _touchEndPosition = (Vector3)touch.position;
+            _touchEndPosition = touch.position;
 
             float swipeDistanceHorizontal = Mathf.Abs(_touchEndPosition.x - _touchStartPosition.x);
             float swipeDistanceVertical = Mathf.Abs(_touchEndPosition.y - _touchStartPosition.y);
