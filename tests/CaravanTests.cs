@@ -5,10 +5,10 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each job played on lines typed into the example's scene. The caravan starts on (2, -2) facing north:
+/// The game played on lines typed into the example's scene. The caravan starts on (2, -2) facing north:
 /// north and north-east plains, east a mountain, west water, north-west a wall, south a city, south-west the destination
 /// </summary>
-public class JobTests : IDisposable
+public class CaravanTests : IDisposable
 {
     static readonly string[] Forward = { "Vertical=1", "wait 10", "" };
     static readonly string[] Around = { "Vertical=-1", "wait 10", "" };
@@ -17,7 +17,7 @@ public class JobTests : IDisposable
 
     bool _quit;
 
-    public JobTests()
+    public CaravanTests()
     {
         Host.Build();
         Application.quitting += Quit;
